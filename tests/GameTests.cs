@@ -46,11 +46,13 @@ public class GameTests
         Scenes.Click(Scenes.restartButton);
     }
 
-    // A bullet of the scene's own prefab, fired by the test instead of a pattern.
+    // A bullet of the scene's own prefab, fired by the test instead of a pattern and handed to
+    // PlayerInput as BulletSpawner.Spawn does.
     static Bullet Fire(float x, float y)
     {
         var bullet = Object.Instantiate(Scenes.spawner.bulletPrefabWave, new Vector3(x, y, 0f), Quaternion.identity).GetComponent<Bullet>();
         bullet.Init(new Vector3(0f, y, 0f));
+        Scenes.score.playerInput.bullets.Add(bullet.gameObject);
         return bullet;
     }
 
@@ -118,7 +120,6 @@ public class GameTests
         StartGame();
         Scenes.spawner.StopAllCoroutines();
         var bullet = Fire(-6f, 1f);
-        Scenes.score.playerInput.bullets.Add(bullet.gameObject);
         Scenes.Wait(0.5f);
         Assert.That(bullet.bulletState, Is.EqualTo(BulletStates.inNearMissZone));
 
@@ -143,7 +144,7 @@ public class GameTests
         Scenes.Wait(1.2f);
         Assert.That(Scenes.score.scoreText.text, Is.EqualTo("00000001"));
 
-        Scenes.score.playerInput.bullets.Add(Fire(-6f, 1f).gameObject);
+        Fire(-6f, 1f);
         Scenes.score.nearMissMultiplier = 1;
         Scenes.Wait(0.5f);
         Scenes.Tap();
