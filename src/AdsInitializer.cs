@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 
 /// <summary>
-/// Initializes Unity Ads in Awake, so it starts before any Start method in the scene. Success or
-/// failure is only logged.
+/// Initializes Unity Ads in Awake, so it starts before any Start method in the scene. Success loads
+/// the interstitial; failure is only logged.
 /// </summary>
 public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
 {
@@ -19,6 +19,8 @@ public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
     public void OnInitializationComplete()
     {
         Debug.Log("Ads Initialized");
+        if (InterstitialAdsManager.Instance != null)
+            InterstitialAdsManager.Instance.LoadAd();
     }
 
     public void OnInitializationFailed(UnityAdsInitializationError error, string message)

@@ -106,6 +106,7 @@ public class BulletSpawner : MonoBehaviour
         ScoreManager.Instance.scoreText.text = "00000000";
         ScoreManager.Instance.heat = 0;
         ScoreManager.Instance.heatBar.value = 0f;
+        ScoreManager.Instance.runStartTime = Time.time;
         gameEnded = false;
         scoreAnimation.Play("Idle");
         HeatButtomAnimation.Play("Idle");

@@ -33,7 +33,7 @@ public class HealthManager : MonoBehaviour
     void OnTriggerEnter2D(Collider2D collision)
     {
 
-        if (collision.CompareTag("Bullet"))
+        if (collision.CompareTag("Bullet") && hitpoints > 0)
         {
             hitpoints--;
             if (hitpoints <= 0)

@@ -31,7 +31,9 @@ public class InterstitialAdsManager : MonoBehaviour, IUnityAdsLoadListener, IUni
 
     void Start()
     {
-        LoadAd();
+        // Before initialization a load fails, so AdsInitializer loads once it completes.
+        if (Advertisement.isInitialized)
+            LoadAd();
     }
 
     public void OnRunEnded()

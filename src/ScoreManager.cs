@@ -29,6 +29,7 @@ public class ScoreManager : MonoBehaviour
 
 
     [HideInInspector] public bool hadHeatUsage;
+    [HideInInspector] public float runStartTime;
     float heatPressure;
 
    
@@ -41,6 +42,7 @@ public class ScoreManager : MonoBehaviour
         else
             Destroy(gameObject);
 
+        runStartTime = Time.time;
         heatButton.interactable = false;
         if (heatBarFill != null)
             heatBarFill.SetActive(false);
@@ -151,13 +153,13 @@ public class ScoreManager : MonoBehaviour
         }   
     }
     /// <summary>
-    /// Time.time counts from application start, so the time term does not reset when a run
-    /// restarts.
+    /// The time term counts from runStartTime, which a scene load and a restart set, so each run
+    /// ramps from zero.
     /// </summary>
     public float GetDifficultyModifier()
     {
         // constant time pressure
-        float time01 = Mathf.Clamp01(1f - Mathf.Exp(-Time.time / 30f));
+        float time01 = Mathf.Clamp01(1f - Mathf.Exp(-(Time.time - runStartTime) / 30f));
 
         // heat feels bad — keep small
         float heat01 = heatPressure * 0.10f;

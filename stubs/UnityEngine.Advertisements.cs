@@ -1,27 +1,57 @@
 // Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): no ad service and no network.
-// Initializing succeeds, every load succeeds, and every show completes at once.
+// Initializing succeeds at the end of the frame, as a real one finishes later than it starts. A load
+// fails before that and succeeds after; a show fails unless a load came first, and completes at once.
+using System.Collections.Generic;
+
 namespace UnityEngine.Advertisements
 {
     public static class Advertisement
     {
         public static bool isInitialized { get; private set; }
         public static bool isSupported => true;
+        static IUnityAdsInitializationListener initializing;
+        static readonly HashSet<string> loaded = new HashSet<string>();
 
-        public static void Initialize(string gameId, bool testMode, IUnityAdsInitializationListener listener)
+        public static void Initialize(string gameId, bool testMode, IUnityAdsInitializationListener listener) => initializing = listener;
+
+        public static void Load(string placementId, IUnityAdsLoadListener listener)
         {
-            isInitialized = true;
-            listener.OnInitializationComplete();
+            if (!isInitialized)
+            {
+                listener.OnUnityAdsFailedToLoad(placementId, UnityAdsLoadError.UNKNOWN, "not initialized");
+                return;
+            }
+            loaded.Add(placementId);
+            listener.OnUnityAdsAdLoaded(placementId);
         }
-
-        public static void Load(string placementId, IUnityAdsLoadListener listener) => listener.OnUnityAdsAdLoaded(placementId);
 
         public static void Show(string placementId, IUnityAdsShowListener listener)
         {
+            if (!loaded.Remove(placementId))
+            {
+                listener.OnUnityAdsShowFailure(placementId, UnityAdsShowError.UNKNOWN, "not loaded");
+                return;
+            }
             listener.OnUnityAdsShowStart(placementId);
             listener.OnUnityAdsShowComplete(placementId, UnityAdsShowCompletionState.COMPLETED);
         }
 
-        internal static void Reset() => isInitialized = false;
+        // Called by Engine at the end of each frame.
+        internal static void Step()
+        {
+            if (initializing == null) return;
+            var listener = initializing;
+            initializing = null;
+            isInitialized = true;
+            listener.OnInitializationComplete();
+        }
+
+        internal static void Reset()
+        {
+            isInitialized = false;
+            initializing = null;
+            loaded.Clear();
+        }
     }
 
     public interface IUnityAdsInitializationListener

@@ -46,6 +46,7 @@ namespace UnityEngine
             Physics();
             Sweep();
             SceneManager.Step();
+            Advertisement.Step();
             InputSystem.Pointer.current.press.wasPressedThisFrame = false;
         }
 

@@ -73,7 +73,7 @@ public class GameTests
     {
         StartGame();
         Assert.That(Advertisement.isInitialized, Is.True);
-        Assert.That(log.ToString(), Does.Contain("Ads Initialized").And.Contain("Interstitial Loaded"));
+        Assert.That(log.ToString(), Does.Contain("Ads Initialized").And.Contain("Interstitial Loaded").And.Not.Contain("Load Failed"));
     }
 
     [Test]
@@ -194,7 +194,7 @@ public class GameTests
     public void RestartResetsTheRunAndStartsANewPatternLoop()
     {
         PlayUntilDeath();
-        Scenes.Wait(5f);
+        Scenes.Wait(60f);
         Scenes.score.AddHeat(50);
         Assert.That(Scenes.score.totalScore, Is.Positive);
         Assert.That(GameObject.FindGameObjectsWithTag("ToDestroy"), Is.Not.Empty);
@@ -205,6 +205,7 @@ public class GameTests
         Assert.That(Scenes.health.hitpoints, Is.EqualTo(5));
         Assert.That(Scenes.score.scoreText.text, Is.EqualTo("00000000"));
         Assert.That(Scenes.score.totalScore + Scenes.score.heat, Is.Zero);
+        Assert.That(Scenes.score.GetDifficultyModifier(), Is.EqualTo(0.25f));
         Assert.That(GameObject.FindGameObjectsWithTag("ToDestroy"), Is.Empty);
         Scenes.Wait(2.5f);
         Assert.That(Bullets, Is.Not.Empty);
@@ -245,7 +246,7 @@ public class GameTests
         score.nearMissMultiplier = 100;
         Assert.That(score.GetDifficultyModifier(), Is.EqualTo(1f));
         score.nearMissMultiplier = 0;
-        Time.time = 60f;
+        Time.time += 60f;
         Assert.That(score.GetDifficultyModifier(), Is.EqualTo(1f - Mathf.Exp(-2f)).Within(1e-5f));
     }
 
