@@ -34,8 +34,7 @@ public class Bullet : MonoBehaviour
         }
 
         transform.position += direction * speed * Time.deltaTime;
-        Vector2 d = direction;
-        float angle = Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
         transform.rotation = Quaternion.Euler(0, 0, angle);
 
     }
